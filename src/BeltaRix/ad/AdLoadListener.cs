@@ -1,0 +1,4 @@
+namespace BeltaRix.ad {
+    public class AdLoadListener {
+    }
+}
