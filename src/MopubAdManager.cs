@@ -102,6 +102,11 @@ public class MopubAdManager : IAdManager
 
     public void hideBanner()
     {
+        if (this.bannerCreated)
+        {
+            MoPubAndroid.DestroyBanner(_config.bannerID);
+            this.bannerCreated = false;
+        }
     }
 
     public void showBannerAd(int width, int height, bool showAtTop, AdShowListener listener)

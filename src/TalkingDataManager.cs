@@ -15,7 +15,7 @@ public class TalkingDataManager : SingletonMonoBehaviour<TalkingDataManager> {
 
 	void Awake ()
 	{
-        
+		initPlugins ();
 	}
 
 	// Use this for initialization
