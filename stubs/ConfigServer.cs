@@ -22,9 +22,10 @@ public static class ConfigServer {
         while (true) {
             var context = await listener.GetContextAsync();
             string path = file;
+            bool found = File.Exists(path);
             var response = context.Response;
-            byte[] body = File.Exists(path) ? File.ReadAllBytes(path) : Encoding.UTF8.GetBytes("not found");
-            response.StatusCode = File.Exists(path) ? 200 : 404;
+            byte[] body = found ? File.ReadAllBytes(path) : Encoding.UTF8.GetBytes("not found");
+            response.StatusCode = found ? 200 : 404;
             response.ContentType = "application/json";
             await response.OutputStream.WriteAsync(body);
             response.Close();
