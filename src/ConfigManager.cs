@@ -76,7 +76,7 @@ public class ConfigManager : MonoBehaviour {
 		// The configURL format receives the app version as {0} and the current Unix time in
 		// milliseconds as {1}, so every request URL differs.
 		string url = string.Format (appConfig.configURL, Application.version, DateTimeOffset.Now.ToUnixTimeMilliseconds());
-		WWW www = new WWW (url);
+		using WWW www = new WWW (url);
 		Debug.Log ("config url:" + url);
 		yield return www;
 		if (!string.IsNullOrEmpty(www.error)) {

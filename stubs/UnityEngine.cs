@@ -181,20 +181,23 @@ namespace UnityEngine {
     }
 
     // Downloads at once; the coroutine that yields it goes on the next frame.
-    public class WWW {
+    public class WWW : IDisposable {
         static readonly HttpClient client = new HttpClient();
+        HttpResponseMessage response;
         public string error;
         public string text;
 
         public WWW(string url) {
             try {
-                var response = client.GetAsync(url).GetAwaiter().GetResult();
+                response = client.GetAsync(url).GetAwaiter().GetResult();
                 if (response.IsSuccessStatusCode) text = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
                 else error = (int)response.StatusCode + " " + response.ReasonPhrase;
             } catch (HttpRequestException e) {
                 error = e.Message;
             }
         }
+
+        public void Dispose() { response?.Dispose(); }
     }
 
     public class AndroidJavaObject { }
